@@ -73,14 +73,15 @@ namespace ASM970.Lib.RemoteTransObject
 
         /// <summary>
         /// Does nothing when there are no subscribers. BeginInvoke on a delegate is only valid with
-        /// a single target, so this assumes one subscriber at most.
+        /// a single target, so each subscriber is begun on its own.
         /// </summary>
         public void DataTrance(EventObj eventMsg)
         {
             if (tranceMsgDelegate != null)
             {
                 AsyncCallback asyncCB = new AsyncCallback(callback);
-                tranceMsgDelegate.BeginInvoke(eventMsg, asyncCB, this.tranceMsgDelegate);
+                foreach (CallEventHandler handler in tranceMsgDelegate.GetInvocationList())
+                    handler.BeginInvoke(eventMsg, asyncCB, handler);
                 eventMsg = null;
             }
         }
