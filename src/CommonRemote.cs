@@ -77,23 +77,26 @@ namespace ASM970.Lib.RemoteTransObject
         /// </summary>
         public void DataTrance(EventObj eventMsg)
         {
-            if (tranceMsgDelegate != null)
+            CallEventHandler subscribers = tranceMsgDelegate;
+            if (subscribers != null)
             {
                 AsyncCallback asyncCB = new AsyncCallback(callback);
-                foreach (CallEventHandler handler in tranceMsgDelegate.GetInvocationList())
+                foreach (CallEventHandler handler in subscribers.GetInvocationList())
                     handler.BeginInvoke(eventMsg, asyncCB, handler);
                 eventMsg = null;
             }
         }
 
         /// <summary>
-        /// EndInvoke completes the asynchronous call and rethrows any exception the subscriber
-        /// raised, here on the pool thread.
+        /// EndInvoke completes the asynchronous call; an exception the subscriber raised, or a
+        /// subscriber that can no longer be reached, is dropped here so that it neither ends the
+        /// process nor stops the other subscribers.
         /// </summary>
         internal static void callback(IAsyncResult ar)
         {
             CallEventHandler d = (CallEventHandler)ar.AsyncState;
-            if (d != null) d.EndInvoke(ar);
+            try { if (d != null) d.EndInvoke(ar); }
+            catch (Exception) { }
             ar = null;
             d = null;
         }

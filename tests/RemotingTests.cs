@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -72,8 +74,16 @@ public class RemotingTests : IClassFixture<PublishedRemote>
     public void PublishedRemoteRelaysThroughItsProxyAndItsLeaseNeverExpires()
     {
         Assert.True(RemotingServices.IsTransparentProxy(host.Proxy));
+        // A listener that subscribed and whose process has gone since: nothing answers on its port.
+        var gone = new TcpListener(IPAddress.Loopback, 0);
+        gone.Start();
+        int port = ((IPEndPoint)gone.LocalEndpoint).Port;
+        gone.Stop();
+        CallEventHandler dead = ((Receiver)Activator.GetObject(typeof(Receiver), "tcp://127.0.0.1:" + port + "/Receiver")).Receive;
+        host.Published.SendReceiveMessage += dead;
 
         var got = Relay(new EventObj { FunctionNo = (int)FunctionNum.Registry, RegistryName = "camera" });
+        host.Published.SendReceiveMessage -= dead;
 
         Assert.Equal((int)FunctionNum.Registry, got.FunctionNo);
         Assert.Equal("camera", got.RegistryName);
