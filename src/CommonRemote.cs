@@ -61,12 +61,11 @@ namespace ASM970.Lib.RemoteTransObject
         /// </summary>
         public override object InitializeLifetimeService()
         {
-            ILease lease =
-            (ILease)base.InitializeLifetimeService();
+            ILease lease = (ILease)base.InitializeLifetimeService();
 
             if (lease.CurrentState == LeaseState.Initial)
             {
-                lease.InitialLeaseTime = TimeSpan.FromMinutes(0);
+                lease.InitialLeaseTime = TimeSpan.Zero;
             }
             return lease;
         }
