@@ -82,7 +82,6 @@ namespace ASM970.Lib.RemoteTransObject
                 AsyncCallback asyncCB = new AsyncCallback(callback);
                 foreach (CallEventHandler handler in subscribers.GetInvocationList())
                     handler.BeginInvoke(eventMsg, asyncCB, handler);
-                eventMsg = null;
             }
         }
 
@@ -96,8 +95,6 @@ namespace ASM970.Lib.RemoteTransObject
             CallEventHandler d = (CallEventHandler)ar.AsyncState;
             try { if (d != null) d.EndInvoke(ar); }
             catch (Exception) { }
-            ar = null;
-            d = null;
         }
     }
 }
